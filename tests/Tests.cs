@@ -16,7 +16,7 @@ public class Tests
     // The microphone: one second of +amp and -amp in turn.
     static void Mic(float amp)
     {
-        var file = Path.GetTempPath() + "mic.wav";
+        var file = Path.GetTempPath() + "Tests.mic.wav";
         File.WriteAllBytes(file, [.. new byte[44], .. Enumerable.Range(0, 44100).SelectMany(i => BitConverter.GetBytes((short)((1 - i % 2 * 2) * amp * 32768)))]);
         Environment.SetEnvironmentVariable("MICROPHONE", file);
     }
