@@ -21,7 +21,13 @@ public class Tests
         Environment.SetEnvironmentVariable("MICROPHONE", file);
     }
 
-    static void Run(float seconds) => Enumerable.Range(0, (int)MathF.Round(seconds * 60)).ToList().ForEach(_ => Engine.Frame(1 / 60f));
+    static void Run(float seconds)
+    {
+        for (int i = 0; i < MathF.Round(seconds * 60); i++)
+        {
+            Engine.Frame(1 / 60f);
+        }
+    }
 
     static GameObject[] Named(string name) => Engine.scene.Where(g => g.name == name).ToArray();
 
