@@ -35,11 +35,9 @@ public class EchoEffect : MonoBehaviour
     void Update()
     {
         recordTimer += Time.deltaTime;
-        if (recordTimer >= clipLength)
+        if (recordTimer >= clipLength && audioSource.clip != null)
         {
-            // Resets to 1 rather than 0, so after the first capture the next one comes 0.5 s
-            // later, not 1.5 s.
-            recordTimer = 1f;
+            recordTimer = 0f;
             CaptureAndStoreAudioClip();
 
         }

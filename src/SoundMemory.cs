@@ -5,12 +5,18 @@ public class SoundMemory : MonoBehaviour
 {
     private List<AudioClip> soundMemory = new List<AudioClip>();
     public float playbackInterval = 5.0f;
+    public int maxClips = 10;
 
     private float timer = 0f;
 
     public void AddToMemory(AudioClip clip)
     {
         soundMemory.Add(clip);
+        if (soundMemory.Count > maxClips)
+        {
+            Destroy(soundMemory[0]);
+            soundMemory.RemoveAt(0);
+        }
     }
 
     void Update()
@@ -22,9 +28,7 @@ public class SoundMemory : MonoBehaviour
         {
             int randomIndex = Random.Range(0, soundMemory.Count);
             AudioSource.PlayClipAtPoint(soundMemory[randomIndex], transform.position);
-            // Restarting at 1 shortens every later interval to playbackInterval minus 1, e.g. 4 s
-            // with the default.
-            timer = 1f;
+            timer = 0f;
         }
     }
 }

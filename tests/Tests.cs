@@ -106,10 +106,13 @@ public class Tests
         Run(1 / 60f);
         var shot = Named("One shot audio").Single().GetComponent<AudioSource>();
         Assert.Equal((g.transform.position, clip), (shot.transform.position, shot.clip));
-        Run(3.9f);
+        Run(4.9f);
         Assert.Empty(Named("One shot audio"));
         Run(0.2f);
         Assert.Single(Named("One shot audio"));
+        memory.maxClips = 1;
+        memory.AddToMemory(clip);
+        Assert.NotNull(clip.dieAt);
     }
 
     [Fact]

@@ -25,6 +25,7 @@ public struct Color(float r, float g, float b, float a)
 public class Object
 {
     public string name;
+    public float? dieAt;
 
     public static GameObject Instantiate(GameObject original, Vector3 position, Quaternion rotation)
     {
@@ -34,7 +35,7 @@ public class Object
         return g;
     }
 
-    public static void Destroy(GameObject obj, float t) => obj.dieAt = Time.time + t;
+    public static void Destroy(Object obj, float t = 0) => obj.dieAt = Time.time + t;
 }
 
 public class Transform
@@ -45,7 +46,6 @@ public class Transform
 public class GameObject : Object
 {
     internal List<Component> components = new();
-    internal float? dieAt;
     public Transform transform = new();
 
     public GameObject(string name)
